@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class NotEnough : MonoBehaviour
+{
+    public void DisableMe()
+    {
+        gameObject.SetActive(false);
+    }
+}
