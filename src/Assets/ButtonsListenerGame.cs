@@ -84,8 +84,11 @@ public class ButtonsListenerGame : MonoBehaviour
     }
     void ClickedExit()
     {
+        gameManager.enabled = false;
 
         audioManager.Play("Button");
+        Time.timeScale = 1f;
+        GameManager.balls.Clear();
         GameObject.FindGameObjectWithTag("SceneTransitionManager").GetComponent<SceneManage>().GoToScene("MainMenu");
     }
     void ClickedRestart()

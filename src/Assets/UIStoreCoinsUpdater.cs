@@ -24,6 +24,7 @@ public class UIStoreCoinsUpdater : MonoBehaviour
 
     public void ResetGameData()
     {
-
+        SaveData.data = new PlayerData();
+        SaveData.Save(SaveData.data);
     }
 }
