@@ -24,7 +24,6 @@ namespace UnityEngine
 
         internal Object Copy() { return (Object)MemberwiseClone(); }
 
-        public static T Instantiate<T>(T original) where T : Object { return Engine.Instantiate(original, null, null, null, false); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Engine.Instantiate(original, parent, null, null, false); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Engine.Instantiate(original, null, position, rotation, true); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return Engine.Instantiate(original, parent, position, rotation, true); }
@@ -57,8 +56,6 @@ namespace UnityEngine
         bool active = true;
 
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         // A RectTransform among the types makes a UI object
         public GameObject(string name, params Type[] types)
@@ -175,8 +172,6 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
     }
 
     public class Transform : Component

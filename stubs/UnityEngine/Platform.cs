@@ -12,12 +12,11 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }
 
-    public enum KeyCode { Escape, L, N, P, R, S }
+    public enum KeyCode { Escape, L, P, R, S }
 
     // Set by the host for each frame (Engine.SetMouse, Engine.PressKey)
     public static class Input
