@@ -79,9 +79,36 @@ public static class Program
     {
         GameObject go = Find(o => o.name == name && o.GetComponent<Button>() != null);
         if (go == null) Console.WriteLine("No button " + name);
+        else if (Covered(go.transform)) Console.WriteLine(name + " is covered");
         else if (!go.GetComponent<Button>().interactable) Console.WriteLine(name + " is disabled");
         else go.GetComponent<Button>().onClick.Invoke();
         Frames(1);
+    }
+
+    // True when an active panel stretched over its parent is drawn after the button: depth first through the
+    // canvas, a later sibling on top; a panel never covers its own children
+    static bool Covered(Transform button)
+    {
+        bool drawn = false;
+        return Covers(button.root, button, ref drawn);
+    }
+
+    static bool Covers(Transform t, Transform button, ref bool drawn)
+    {
+        if (t == button)
+        {
+            drawn = true;
+            return false;
+        }
+        if (!t.gameObject.activeInHierarchy) return false;
+        RectTransform rect = t as RectTransform;
+        Image image = t.GetComponent<Image>();
+        if (drawn && image != null && image.enabled && rect != null && rect.anchorMin.Equals(Vector2.zero) && rect.anchorMax.Equals(new Vector2(1f, 1f))) return true;
+        for (int i = 0; i < t.childCount; i++)
+        {
+            if (Covers(t.GetChild(i), button, ref drawn)) return true;
+        }
+        return false;
     }
 
     static void Drag(Vector3 from, Vector3 to)

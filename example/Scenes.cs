@@ -59,6 +59,16 @@ public static class Scenes
         return Ui(name, parent, null, active).AddComponent<Image>();
     }
 
+    // A panel stretched over its parent: it covers what is drawn before it
+    static Image Panel(string name, Transform parent, string tag = null, bool active = true)
+    {
+        Image panel = Ui(name, parent, tag, active).AddComponent<Image>();
+        RectTransform rect = panel.GetComponent<RectTransform>();
+        rect.anchorMin = Vector2.zero;
+        rect.anchorMax = new Vector2(1f, 1f);
+        return panel;
+    }
+
     static Button Btn(string name, Transform parent, params UnityAction[] onClick)
     {
         Button button = Img(name, parent).gameObject.AddComponent<Button>();
@@ -84,7 +94,7 @@ public static class Scenes
     static void MainMenu()
     {
         Obj("SaveData", null, typeof(SaveData));
-        Image fade = Img("FadePanel", null);
+        Image fade = Panel("FadePanel", null);
         fade.color = new Color(0, 0, 0, 0);
         Obj("SceneManage", "SceneTransitionManager", typeof(SceneManage)).GetComponent<SceneManage>().fadeOutPanel = Engine.MakePrefab(fade.gameObject);
         AudioManager audio = Obj("AudioManager", null, typeof(AudioManager)).GetComponent<AudioManager>();
@@ -109,7 +119,7 @@ public static class Scenes
             s.interactable = false;
             s.gameObject.AddComponent<Animation>();
         }
-        menu.exitpanel = Ui("Exit panel", canvas, null, false);
+        menu.exitpanel = Panel("Exit panel", canvas, null, false).gameObject;
         Btn("Yes", menu.exitpanel.transform, () => menu.Quit(true));
         Btn("No", menu.exitpanel.transform, () => menu.Quit(false));
 
@@ -159,45 +169,6 @@ public static class Scenes
         shield.particleHitColor = Color.red;
         session.GetComponent<BonusEffects>().shieldPrefab = Engine.MakePrefab(shield.gameObject);
 
-        // Before panel: headstarts, ads, skin, play
-        GameObject before = Ui("Before panel", canvas, "BeforePanel");
-        blg.beforePanel = before;
-        Btn("Play", before.transform, () => before.SetActive(false), gm.InitiateGame);
-        string[] headstarts = { "Shield10", "Slow2x", "SecondLife", "Split3", "ExtraRow", "Colors3" };
-        int[] prices = { 100, 200, 160, 80, 280, 180 };
-        blg.headstartButtons = new Button[6];
-        for (int i = 0; i < 6; i++)
-        {
-            int code = i + 1;
-            Button b = blg.headstartButtons[i] = Btn(headstarts[i], before.transform, () => gm.ClickedAHeadstart(code));
-            b.gameObject.AddComponent<UIHeadstartItem>().unavailable = grey;
-            Tmp("Price", b.transform, prices[i].ToString());
-        }
-        gm.shieldImg = blg.headstartButtons[0].image;
-        gm.slow2xImg = blg.headstartButtons[1].image;
-        gm.secondLifeImg = blg.headstartButtons[2].image;
-        gm.split3Img = blg.headstartButtons[3].image;
-        gm.extraRowImg = blg.headstartButtons[4].image;
-        gm.colors3Img = blg.headstartButtons[5].image;
-        gm.selectedHeadstartColor = yellow;
-        gm.deselectedHeadstartColor = Color.white;
-        gm.priceNotifier = blg.expenseNotifier = Tmp("Price notice", before.transform);
-        gm.priceNotifier.gameObject.SetActive(false);
-        Btn("Win a headstart", before.transform, blg.ClickedViewAdToWinHeadstart);
-        blg.warningMessage = Tmp("Ad warning", before.transform);
-        blg.storeButton = Btn("Store", before.transform);
-        blg.changeSkinButton = Btn("Change skin", before.transform);
-        blg.changeSkinButton.gameObject.AddComponent<ChangeSkinUpdater>().skins = skins;
-
-        // The wheel
-        blg.roulettePanel = Img("Roulette panel", canvas, false).gameObject;
-        FortuneWheel wheel = blg.roulettePanel.AddComponent<FortuneWheel>();
-        wheel.headstartColors = new[] { colors[0], colors[1], colors[2], colors[3], colors[4], Color.white };
-        wheel.wheelLights = Ui("Wheel", blg.roulettePanel.transform).AddComponent<FortuneWheelBck>();
-        wheel.wheelLights.colors = colors;
-        wheel.wheelLights.lit = new Sprite { name = "lit" };
-        for (int i = 0; i < 24; i++) Img("Light", wheel.wheelLights.transform);
-
         // Playing: score, coins, balls, speedometer, bonuses
         session.scoreTitle = Ui("Score title", canvas).AddComponent<Text>();
         session.scoreText = Ui("Score", canvas).AddComponent<Text>();
@@ -220,13 +191,56 @@ public static class Scenes
         session.slowDownTrio = Trio("Slowdown slot", canvas);
         session.splitTrio = Trio("Split slot", canvas);
         session.shieldTrio = Trio("Shield slot", canvas);
+        GameObject pause = null;
+        blg.pauseButton = Btn("Pause", canvas, () => pause.SetActive(true), session.Pause);
+        blg.pauseButton.tag = "PauseButton";
+        gm.pauseButton = blg.pauseButton.gameObject;
+
+        // Before panel, over the playing screen: headstarts, ads, skin, play
+        GameObject before = Panel("Before panel", canvas, "BeforePanel").gameObject;
+        blg.beforePanel = before;
+        string[] headstarts = { "Shield10", "Slow2x", "SecondLife", "Split3", "ExtraRow", "Colors3" };
+        int[] prices = { 100, 200, 160, 80, 280, 180 };
+        blg.headstartButtons = new Button[6];
+        for (int i = 0; i < 6; i++)
+        {
+            int code = i + 1;
+            Button b = blg.headstartButtons[i] = Btn(headstarts[i], before.transform, () => gm.ClickedAHeadstart(code));
+            b.gameObject.AddComponent<UIHeadstartItem>().unavailable = grey;
+            Tmp("Price", b.transform, prices[i].ToString());
+        }
+        gm.shieldImg = blg.headstartButtons[0].image;
+        gm.slow2xImg = blg.headstartButtons[1].image;
+        gm.secondLifeImg = blg.headstartButtons[2].image;
+        gm.split3Img = blg.headstartButtons[3].image;
+        gm.extraRowImg = blg.headstartButtons[4].image;
+        gm.colors3Img = blg.headstartButtons[5].image;
+        gm.selectedHeadstartColor = yellow;
+        gm.deselectedHeadstartColor = Color.white;
+        gm.priceNotifier = blg.expenseNotifier = Tmp("Price notice", before.transform);
+        gm.priceNotifier.gameObject.SetActive(false);
+        Btn("Win a headstart", before.transform, blg.ClickedViewAdToWinHeadstart);
+
+        // The wheel, over the headstarts and under Play
+        blg.roulettePanel = Panel("Roulette panel", before.transform, null, false).gameObject;
+        FortuneWheel wheel = blg.roulettePanel.AddComponent<FortuneWheel>();
+        wheel.headstartColors = new[] { colors[0], colors[1], colors[2], colors[3], colors[4], Color.white };
+        wheel.wheelLights = Ui("Wheel", blg.roulettePanel.transform).AddComponent<FortuneWheelBck>();
+        wheel.wheelLights.colors = colors;
+        wheel.wheelLights.lit = new Sprite { name = "lit" };
+        for (int i = 0; i < 24; i++) Img("Light", wheel.wheelLights.transform);
+        blg.warningMessage = Tmp("Ad warning", before.transform);
+        blg.storeButton = Btn("Store", before.transform);
+        blg.changeSkinButton = Btn("Change skin", before.transform);
+        blg.changeSkinButton.gameObject.AddComponent<ChangeSkinUpdater>().skins = skins;
+        Btn("Play", before.transform, () => before.SetActive(false), gm.InitiateGame);
 
         // Tutorial
         GameObject[] tutorial = new GameObject[4];
         string[] steps = { "Drag and release", "Swipe to rotate", "Speedometer", "Bonuses" };
         for (int i = 0; i < 4; i++)
         {
-            GameObject panel = tutorial[i] = Ui(steps[i] + " panel", canvas, null, false);
+            GameObject panel = tutorial[i] = Panel(steps[i] + " panel", canvas, null, false).gameObject;
             Btn("OK", panel.transform, blg.ConfirmTutorial, () => panel.SetActive(false));
         }
         gm.dragAndReleasePanel = tutorial[0];
@@ -235,17 +249,14 @@ public static class Scenes
         gm.bonusesPanel = tutorial[3];
 
         // Pause
-        GameObject pause = Ui("Pause panel", canvas, "PausePanel", false);
-        blg.pauseButton = Btn("Pause", canvas, () => pause.SetActive(true), session.Pause);
-        blg.pauseButton.tag = "PauseButton";
-        gm.pauseButton = blg.pauseButton.gameObject;
+        pause = Panel("Pause panel", canvas, "PausePanel", false).gameObject;
         blg.continueButton = Btn("Continue", pause.transform, () => pause.SetActive(false), session.Continue);
         blg.continueButton.tag = "ContinueButton";
         blg.quitButton = Btn("Restart", pause.transform);
         blg.menuButton = Btn("Menu", pause.transform);
 
         // Game over
-        GameObject end = gm.gameOverPanel = Ui("End panel", canvas, "EndGamePanel", false);
+        GameObject end = gm.gameOverPanel = Panel("End panel", canvas, "EndGamePanel", false).gameObject;
         session.scoreInEndgamePanel = Tmp("End score", end.transform);
         session.sqoinsTextInEndGame = Tmp("Sqoins won", end.transform);
         session.newHighscoreUI = Ui("New highscore", end.transform, null, false);

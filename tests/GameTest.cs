@@ -39,6 +39,7 @@ public abstract class GameTest : IDisposable
         SaveData.Save(data);
         if (tutorialSeen) PlayerPrefs.SetInt("firstTime", 1);
         Program.Start();
+        Run("wait 0.3");
     }
 
     protected static void Run(params string[] lines)
@@ -49,7 +50,7 @@ public abstract class GameTest : IDisposable
     // From the menu to a launched ball, with these commands on the before panel
     protected static void PlayGame(params string[] beforePanel)
     {
-        Run("click Play", "wait 0.5");
+        Run("click Play", "wait 0.7");
         Run(beforePanel);
         Run("click Play", "wait 0.1", "drag 0 1 0 -2", "wait 0.1");
     }

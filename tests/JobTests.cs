@@ -19,13 +19,13 @@ public class JobTests : GameTest
         Start(coins: 42, with: d => d.highScore = 7);
         Assert.Equal("42", Text("Coins"));
         Assert.Equal("Highscore: 7", Text("Highscore"));
-        Assert.True(Obj("FadePanel").GetComponent<Image>().color.a > 0.5f);
+        Assert.Null(Obj("FadePanel"));
         Assert.True(Source("Music").isPlaying);
         SaveData saveData = Find<SaveData>();
 
-        Run("wait 0.5");
-        Assert.Null(Obj("FadePanel"));
-        Run("click Store", "wait 0.5", "key Escape", "wait 0.5");
+        Run("click Store", "wait 0.4");
+        Assert.True(Obj("FadePanel").GetComponent<Image>().color.a > 0.5f);
+        Run("wait 0.3", "key Escape", "wait 0.7");
         Assert.Equal("MainMenu", Scene);
         Assert.Same(saveData, Find<SaveData>());
         foreach (string kept in new[] { "SaveData", "SceneManage", "AudioManager", "IAPManager", "Admob" })
@@ -65,10 +65,10 @@ public class JobTests : GameTest
         Assert.Equal("switch1", Obj("Music").GetComponent<Image>().sprite.name);
         Assert.Equal("switch3", Obj("FX").GetComponent<Image>().sprite.name);
         Source("Button").Stop();
-        Run("click Store", "wait 0.5");
+        Run("click Store", "wait 0.7");
         Assert.False(Source("Button").isPlaying);
 
-        Run("key Escape", "wait 0.5");
+        Run("key Escape", "wait 0.7");
         Assert.Equal("switch1", Obj("Music").GetComponent<Image>().sprite.name);
         Assert.Equal("switch3", Obj("FX").GetComponent<Image>().sprite.name);
         Run("click Settings", "click Music", "click FX", "click Settings");
@@ -95,7 +95,7 @@ public class JobTests : GameTest
     public void J05_HeadstartsShowTheirPriceAndToggle()
     {
         Start(coins: 200);
-        Run("click Play", "wait 0.5");
+        Run("click Play", "wait 0.7");
         string[] names = { "Shield10", "Slow2x", "SecondLife", "Split3", "ExtraRow", "Colors3" };
         string[] prices = { "-100", "-200", "-160", "-80", "-280", "-180" };
         for (int i = 0; i < 6; i++)
@@ -117,7 +117,7 @@ public class JobTests : GameTest
     public void J06_PlayStartsTheGameWithTheHeadstartPaid()
     {
         Start(coins: 500, with: d => { d.ballsBought[3] = true; d.selectedBall = 3; });
-        Run("click Play", "wait 0.5", "click ExtraRow", "click Play", "wait 0.1");
+        Run("click Play", "wait 0.7", "click ExtraRow", "click Play", "wait 0.1");
         Generator generator = Find<Generator>();
         Assert.Equal(5, generator.numRows);
         for (int i = 0; i < 5; i++) Assert.Equal(12, generator.rows[i].transform.childCount);
@@ -132,7 +132,7 @@ public class JobTests : GameTest
     public void J07_FirstGameShowsTheTutorialStepByStep()
     {
         Start(tutorialSeen: false);
-        Run("click Play", "wait 0.5", "click Play", "wait 0.1");
+        Run("click Play", "wait 0.7", "click Play", "wait 0.1");
         Assert.NotNull(Obj("Drag and release panel"));
         Assert.False(Find<BallController>().enabled);
         Run("click OK", "drag 0 1 0 -2", "wait 5.1");
@@ -149,7 +149,7 @@ public class JobTests : GameTest
         Run("click OK");
         Assert.Equal(1f, Time.timeScale);
 
-        Run("click Pause", "click Restart", "wait 0.5", "click Play", "wait 0.1");
+        Run("click Pause", "click Restart", "wait 0.7", "click Play", "wait 0.1");
         Assert.Null(Obj("Drag and release panel"));
     }
 
@@ -157,7 +157,7 @@ public class JobTests : GameTest
     public void J08_DragLaunchesTheBallThenTurnsTheRings()
     {
         Start();
-        Run("click Play", "wait 0.5", "click Play", "wait 0.1", "drag 0 1 0 -2");
+        Run("click Play", "wait 0.7", "click Play", "wait 0.1", "drag 0 1 0 -2");
         Vector2 velocity = Find<BallController>().GetComponent<Rigidbody2D>().velocity;
         Assert.Equal(5f, velocity.y, 3);
         Assert.False(Find<BallController>().canInteract);
@@ -249,7 +249,8 @@ public class JobTests : GameTest
     public void J13_PauseAndContinueByButtonAndEscape()
     {
         Start();
-        PlayGame();
+        PlayGame("click Pause");
+        Assert.Contains("Pause is covered", log.ToString());
         foreach (string[] pair in new[] { new[] { "click Pause", "click Continue" }, new[] { "key Escape", "key Escape" } })
         {
             Run(pair[0]);
@@ -261,7 +262,7 @@ public class JobTests : GameTest
             Assert.True(Find<RotControl>().enabled);
             Assert.Null(Obj("Pause panel"));
         }
-        Run("fall", "wait 0.1", "key Escape", "wait 0.5");
+        Run("fall", "wait 0.1", "key Escape", "wait 0.7");
         Assert.NotNull(Obj("Before panel"));
         Assert.Null(Obj("End panel"));
     }
@@ -271,19 +272,19 @@ public class JobTests : GameTest
     {
         Start();
         PlayGame();
-        Run("click Pause", "click Menu", "wait 0.5");
+        Run("click Pause", "click Menu", "wait 0.7");
         Assert.Equal("MainMenu", Scene);
-        Run("click Play", "wait 0.5", "click Play", "wait 0.1");
+        Run("click Play", "wait 0.7", "click Play", "wait 0.1");
         Assert.Equal("1", Text("Balls"));
 
         int shown = AdNetwork.adsShown;
-        Run("drag 0 1 0 -2", "fall", "wait 0.1", "click Restart", "wait 0.5");
+        Run("drag 0 1 0 -2", "fall", "wait 0.1", "click Restart", "wait 0.7");
         Assert.Equal(shown + 1, AdNetwork.adsShown);
         Assert.NotNull(Obj("Before panel"));
         SaveData.data.SetAdsFree(true);
-        Run("click Play", "wait 0.1", "drag 0 1 0 -2", "fall", "wait 0.1", "click Restart", "wait 0.5");
+        Run("click Play", "wait 0.1", "drag 0 1 0 -2", "fall", "wait 0.1", "click Restart", "wait 0.7");
         Assert.Equal(shown + 1, AdNetwork.adsShown);
-        Run("click Play", "wait 0.1", "drag 0 1 0 -2", "fall", "wait 0.1", "click Exit", "wait 0.5");
+        Run("click Play", "wait 0.1", "drag 0 1 0 -2", "fall", "wait 0.1", "click Exit", "wait 0.7");
         Assert.Equal("MainMenu", Scene);
     }
 
@@ -314,7 +315,7 @@ public class JobTests : GameTest
     public void J16_RewardedAdSpinsTheWheelForAFreeHeadstart()
     {
         Start(coins: 0);
-        Run("click Play", "wait 0.5");
+        Run("click Play", "wait 0.7");
         AdNetwork.FailNextLoad();
         Run("click Win a headstart");
         Assert.Equal("Ad unavailable. Check your Network connection.", Text("Ad warning"));
@@ -324,7 +325,11 @@ public class JobTests : GameTest
 
         Run("click Win a headstart", "wait 2.5");
         Assert.True(Find<GameManager>().wonBonus);
-        Assert.Contains(Text("Price notice"), new[] { "-100", "-200", "-160", "-80", "-280", "-180" });
+        string won = Text("Price notice");
+        Assert.Contains(won, new[] { "-100", "-200", "-160", "-80", "-280", "-180" });
+        Run("click Slow2x");
+        Assert.Contains("Slow2x is covered", log.ToString());
+        Assert.Equal(won, Text("Price notice"));
         Assert.Equal(0.66f, Colour("Roulette panel").a, 2);
         Run("click Play", "wait 0.1");
         Assert.Equal(0, Coins);
@@ -334,7 +339,7 @@ public class JobTests : GameTest
     public void J17_StoreBuysAndSelectsBalls()
     {
         Start(coins: 150);
-        Run("click Store", "wait 0.5");
+        Run("click Store", "wait 0.7");
         Assert.False(Obj("Buy ball 2").GetComponent<Button>().interactable);
         Obj("Ball 2").GetComponent<BallItem>().ClickedButton();
         Assert.NotNull(Obj("Not enough"));
@@ -351,9 +356,9 @@ public class JobTests : GameTest
         Assert.Equal("SELECTED", Obj("Buy ball 1").transform.GetChild(2).GetComponent<TextMeshProUGUI>().text);
         Assert.Equal("SELECT", Obj("Buy ball 0").transform.GetChild(2).GetComponent<TextMeshProUGUI>().text);
 
-        Run("click Exit", "wait 0.5", "click Play", "wait 0.5");
+        Run("click Exit", "wait 0.7", "click Play", "wait 0.7");
         Assert.Equal("ball1", Obj("Change skin").GetComponent<Image>().sprite.name);
-        Run("click Change skin", "wait 0.5");
+        Run("click Change skin", "wait 0.7");
         Assert.Equal("Store", Scene);
     }
 
@@ -361,7 +366,7 @@ public class JobTests : GameTest
     public void J18_PurchasesAreUnpaidUnlessApproved()
     {
         Start(coins: 0);
-        Run("click Store", "wait 0.5", "click +", "wait 0.5");
+        Run("click Store", "wait 0.7", "click +", "wait 0.7");
         Assert.Equal("$0.99", Obj("Buy coins_1000").transform.GetChild(0).GetComponent<TextMeshProUGUI>().text);
         Assert.Equal("$2.99", Obj("Buy no_ads").transform.GetChild(0).GetComponent<TextMeshProUGUI>().text);
         Run("click Buy coins_1000");
@@ -380,7 +385,7 @@ public class JobTests : GameTest
     public void J19_RewardedAdGivesAHundredCoins()
     {
         Start(coins: 0);
-        Run("click Store", "wait 0.5", "click +", "wait 0.5", "click Watch ad");
+        Run("click Store", "wait 0.7", "click +", "wait 0.7", "click Watch ad");
         Assert.Equal(100, Coins);
         Assert.Equal("Thank you for watching ads. They help us make more games!", Text("Warning"));
         AdNetwork.CloseNextAdEarly();
@@ -405,7 +410,7 @@ public class JobTests : GameTest
         Assert.Equal(0, Coins);
         Assert.False(PlayerPrefs.HasKey("firstTime"));
 
-        Run("click Store", "wait 0.5", "click Add thousand");
+        Run("click Store", "wait 0.7", "click Add thousand");
         Assert.Equal(1000, Coins);
         Run("click Reset game data", "wait 0.1");
         Assert.Equal(0, Coins);
@@ -437,7 +442,7 @@ public class JobTests : GameTest
         Assert.True(shone);
         Assert.NotEqual(0f, ring.rotation.z);
 
-        Run("click Play", "wait 0.5", "click Win a headstart", "wait 0.5");
+        Run("click Play", "wait 0.7", "click Win a headstart", "wait 0.5");
         Assert.Equal("lit", Obj("Light").GetComponent<Image>().sprite.name);
     }
 }

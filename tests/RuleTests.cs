@@ -32,7 +32,7 @@ public class RuleTests : GameTest
             }
             if (names[i] != "Slow2x") Assert.Equal(1.01f, Find<BallCollisions>().speedMultiplier);
             if (names[i] != "ExtraRow") Assert.Equal(4, generator.numRows);
-            Run("click Pause", "click Menu", "wait 0.5");
+            Run("click Pause", "click Menu", "wait 0.7");
         }
     }
 

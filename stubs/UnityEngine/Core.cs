@@ -233,6 +233,7 @@ namespace UnityEngine
         public enum Axis { Horizontal, Vertical }
 
         public Vector2 sizeDelta;
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
