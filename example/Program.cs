@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using GoogleMobileAds.Api;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -57,6 +58,8 @@ public static class Program
                 break;
             case "hit": Hit(rest); break;
             case "fall": Fall(); break;
+            case "ad" when rest == "fail": AdNetwork.FailNextLoad(); break;
+            case "ad" when rest == "skip": AdNetwork.CloseNextAdEarly(); break;
             case "wait": Frames((int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / FrameTime)); break;
             case "show": Show(); break;
             case "quit": return false;
@@ -143,16 +146,28 @@ public static class Program
             Console.WriteLine("Nothing to hit");
             return;
         }
+        Collide(ball, target);
+    }
+
+    static void Collide(GameObject ball, GameObject target)
+    {
         ball.SendMessage("OnCollisionEnter2D", new Collision2D(target));
         target.SendMessage("OnCollisionEnter2D", new Collision2D(ball));
         Frames(1);
     }
 
-    // The first ball goes through the outer trigger
+    // The first ball goes through the outer trigger; a standing shield stops it first
     static void Fall()
     {
         GameObject ball = FirstBall();
+        GameObject shield = Find(o => o.GetComponent<Shield>() != null && Collides(o));
         GameObject trigger = Find(o => o.GetComponent<Trigger>() != null);
+        if (ball != null && shield != null)
+        {
+            Console.WriteLine("The shield stops the ball");
+            Collide(ball, shield);
+            return;
+        }
         if (ball == null || trigger == null)
         {
             Console.WriteLine("No ball to lose");

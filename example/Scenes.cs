@@ -206,7 +206,9 @@ public static class Scenes
         {
             int code = i + 1;
             Button b = blg.headstartButtons[i] = Btn(headstarts[i], before.transform, () => gm.ClickedAHeadstart(code));
-            b.gameObject.AddComponent<UIHeadstartItem>().unavailable = grey;
+            UIHeadstartItem item = b.gameObject.AddComponent<UIHeadstartItem>();
+            item.available = Color.white;
+            item.unavailable = grey;
             Tmp("Price", b.transform, prices[i].ToString());
         }
         gm.shieldImg = blg.headstartButtons[0].image;
@@ -224,7 +226,7 @@ public static class Scenes
         // The wheel, over the headstarts and under Play
         blg.roulettePanel = Panel("Roulette panel", before.transform, null, false).gameObject;
         FortuneWheel wheel = blg.roulettePanel.AddComponent<FortuneWheel>();
-        wheel.headstartColors = new[] { colors[0], colors[1], colors[2], colors[3], colors[4], Color.white };
+        wheel.headstartColors = new[] { colors[0], colors[1], colors[2], colors[3], colors[4], new Color(0f, 1f, 1f) };
         wheel.wheelLights = Ui("Wheel", blg.roulettePanel.transform).AddComponent<FortuneWheelBck>();
         wheel.wheelLights.colors = colors;
         wheel.wheelLights.lit = new Sprite { name = "lit" };

@@ -1,5 +1,5 @@
-// Ad network stand-in for Google Mobile Ads: an ad loads and shows at once and is watched to the end. A test's
-// own call can make the next load fail or the next ad be closed early.
+// Ad network stand-in for Google Mobile Ads: an ad loads and shows at once and is watched to the end. The host's
+// or a test's call can make the next load fail or the next ad be closed early.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -18,8 +18,8 @@ namespace GoogleMobileAds.Api
         internal static bool failNextLoad, closeNextEarly;
         internal static int adsShown;
 
-        internal static void FailNextLoad() { failNextLoad = true; }
-        internal static void CloseNextAdEarly() { closeNextEarly = true; }
+        public static void FailNextLoad() { failNextLoad = true; }
+        public static void CloseNextAdEarly() { closeNextEarly = true; }
 
         internal static bool Loads()
         {

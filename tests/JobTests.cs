@@ -98,6 +98,7 @@ public class JobTests : GameTest
         Run("click Play", "wait 0.7");
         string[] names = { "Shield10", "Slow2x", "SecondLife", "Split3", "ExtraRow", "Colors3" };
         string[] prices = { "-100", "-200", "-160", "-80", "-280", "-180" };
+        Assert.Equal(Color.white, Colour("Shield10"));
         for (int i = 0; i < 6; i++)
         {
             if (i == 4) continue;
@@ -224,7 +225,10 @@ public class JobTests : GameTest
         Assert.False(Obj("Bonus split").GetComponent<Button>().interactable);
         Run("click Bonus shield", "wait 0.5");
         Assert.Equal("5", Text("Shield hits"));
-        for (int i = 0; i < 5; i++) Run("hit Shield");
+        Run("fall");
+        Assert.Equal("4", Text("Shield hits"));
+        Assert.Equal(2, GameManager.balls.Count);
+        for (int i = 0; i < 4; i++) Run("hit Shield");
         Assert.Null(Obj("Shield"));
         Assert.Null(Obj("Shield hits"));
     }
@@ -388,11 +392,9 @@ public class JobTests : GameTest
         Run("click Store", "wait 0.7", "click +", "wait 0.7", "click Watch ad");
         Assert.Equal(100, Coins);
         Assert.Equal("Thank you for watching ads. They help us make more games!", Text("Warning"));
-        AdNetwork.CloseNextAdEarly();
-        Run("click Watch ad");
+        Run("ad skip", "click Watch ad");
         Assert.Equal("Ad Skipped. No reward this time!", Text("Warning"));
-        AdNetwork.FailNextLoad();
-        Run("click Watch ad");
+        Run("ad fail", "click Watch ad");
         Assert.Equal("Ad unavailable. Make sure you are connected to a network.", Text("Warning"));
         Assert.Equal(100, Coins);
     }
