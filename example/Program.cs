@@ -161,13 +161,13 @@ public static class Program
     {
         GameObject ball = FirstBall();
         GameObject shield = Find(o => o.GetComponent<Shield>() != null && Collides(o));
-        GameObject trigger = Find(o => o.GetComponent<Trigger>() != null);
         if (ball != null && shield != null)
         {
             Console.WriteLine("The shield stops the ball");
             Collide(ball, shield);
             return;
         }
+        GameObject trigger = Find(o => o.GetComponent<Trigger>() != null);
         if (ball == null || trigger == null)
         {
             Console.WriteLine("No ball to lose");
