@@ -157,7 +157,7 @@ public class JobTests : GameTest
     [Fact]
     public void J08_DragLaunchesTheBallThenTurnsTheRings()
     {
-        Start();
+        Start(with: d => d.upgradedValue[0] = 2);
         Run("click Play", "wait 0.7", "click Play", "wait 0.1", "drag 0 1 0 -2");
         Vector2 velocity = Find<BallController>().GetComponent<Rigidbody2D>().velocity;
         Assert.Equal(5f, velocity.y, 3);
@@ -170,6 +170,7 @@ public class JobTests : GameTest
         Assert.NotEqual(before, rows[0].transform.rotation.z);
         Assert.NotEqual(before, rows[3].transform.rotation.z);
         Assert.NotEqual(0f, Obj("Pointer").transform.rotation.z);
+        Assert.Equal(0.135f, Obj("Speed fill").GetComponent<Image>().fillAmount, 3);
         Assert.Equal(Color.green, Colour("Slowdown circle"));
         GameManager.speed = 2f;
         Run("wait 0.1");
@@ -329,11 +330,10 @@ public class JobTests : GameTest
 
         Run("click Win a headstart", "wait 2.5");
         Assert.True(Find<GameManager>().wonBonus);
-        string won = Text("Price notice");
-        Assert.Contains(won, new[] { "-100", "-200", "-160", "-80", "-280", "-180" });
+        Assert.Null(Obj("Price notice"));
         Run("click Slow2x");
         Assert.Contains("Slow2x is covered", log.ToString());
-        Assert.Equal(won, Text("Price notice"));
+        Assert.Null(Obj("Price notice"));
         Assert.Equal(0.66f, Colour("Roulette panel").a, 2);
         Run("click Play", "wait 0.1");
         Assert.Equal(0, Coins);
@@ -435,6 +435,9 @@ public class JobTests : GameTest
     {
         Start();
         Transform ring = Obj("Ring 1").transform;
+        Transform still = Obj("Ring 2").transform;
+        still.GetComponent<UIRowAnim>().rotate = false;
+        float stillAt = still.rotation.z;
         bool shone = false;
         for (int i = 0; i < 360 && !shone; i++)
         {
@@ -443,6 +446,7 @@ public class JobTests : GameTest
         }
         Assert.True(shone);
         Assert.NotEqual(0f, ring.rotation.z);
+        Assert.Equal(stillAt, still.rotation.z);
 
         Run("click Play", "wait 0.7", "click Win a headstart", "wait 0.5");
         Assert.Equal("lit", Obj("Light").GetComponent<Image>().sprite.name);

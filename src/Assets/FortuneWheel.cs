@@ -22,6 +22,7 @@ public class FortuneWheel : MonoBehaviour
         GameManager gameManager = FindObjectOfType<GameManager>();
         gameManager.wonBonus = true;
         gameManager.HeadstartChoice(won);
+        gameManager.priceNotifier.gameObject.SetActive(false); // won, it costs nothing
         wheelLights.StopNWon(headstartColors[won - 1]);
     }
 }

@@ -22,7 +22,10 @@ public class UIRowAnim : MonoBehaviour
 
     void Update()
     {
-        transform.Rotate(Vector3.forward * Time.deltaTime * speed);
+        if (rotate)
+        {
+            transform.Rotate(Vector3.forward * Time.deltaTime * speed);
+        }
     }
 
     IEnumerator Shine()

@@ -107,7 +107,7 @@ public class GameManager : MonoBehaviour
         
         HeadStartOn();
         
-        fillSpeed.fillAmount = 0.1f + SaveData.slowDownUpgrade[SaveData.data.GetUpgradedValue(1)] / (float)1000;
+        fillSpeed.fillAmount = 0.1f + SaveData.slowDownUpgrade[SaveData.data.GetUpgradedValue(0)] / (float)1000;
 
         GameObject instantiatedGenerator = Instantiate(generatorPrefab,
             new Vector3(pivot.transform.localPosition.x, pivot.localScale.y, 0),

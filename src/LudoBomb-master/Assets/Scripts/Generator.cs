@@ -65,7 +65,7 @@ public class Generator : MonoBehaviour
         {
             Shift(0);
             
-            if( Random.Range(0, 100) <= chanceOfGivingACoinOnRowDestroyed)
+            if( Random.Range(0, 100) < chanceOfGivingACoinOnRowDestroyed)
             {
                 sessionManager.ExtraCoin();
             }
