@@ -147,8 +147,10 @@ public class JobTests : GameTest
         Assert.True(Obj("Bonus slowdown").GetComponent<Button>().interactable);
         Assert.True(Obj("Bonus split").GetComponent<Button>().interactable);
         Assert.True(Obj("Bonus shield").GetComponent<Button>().interactable);
+        Assert.False(Find<RotControl>().enabled);
         Run("click OK");
         Assert.Equal(1f, Time.timeScale);
+        Assert.True(Find<RotControl>().enabled);
 
         Run("click Pause", "click Restart", "wait 0.7", "click Play", "wait 0.1");
         Assert.Null(Obj("Drag and release panel"));

@@ -193,6 +193,7 @@ public class GameManager : MonoBehaviour
         sessionManager.AddBonus(3);
         
         Time.timeScale = 0;
+        yield return new WaitUntil(() => buttonsListenerGame.tutorialCount == 4);
 
         rotCont.enabled = true;
         
