@@ -28,9 +28,9 @@ public class ButtonsListenerMenu : MonoBehaviour
 
     public bool fxMuted;
     public bool musicMuted;
-    public void Quit(bool trufa)
+    public void Quit(bool confirmed)
     {
-        if (trufa)
+        if (confirmed)
         {
             audioManager.Play("Button");
             Application.Quit();
