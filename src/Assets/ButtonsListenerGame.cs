@@ -145,7 +145,7 @@ public class ButtonsListenerGame : MonoBehaviour
 
         warningMessageDoubleCoins.text = "DOUBLED";
         warningMessageDoubleCoins.color = Color.green;
-        doubleCoins.gameObject.SetActive(false);
+        doubleCoins.SetActive(false);
 
         twoToTwoToDeactivate[0].SetActive(false);
         twoToTwoToDeactivate[1].SetActive(false);

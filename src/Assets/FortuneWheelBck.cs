@@ -30,7 +30,7 @@ public class FortuneWheelBck : MonoBehaviour
             childs[i].color = colors[Random.Range(0, colors.Length)];
 
             yield return new WaitForSeconds(0.002f);
-            if (++i == 24)
+            if (++i == childs.Length)
                 i = 0;
         }
     }

@@ -107,7 +107,7 @@ public class GameManager : MonoBehaviour
         
         HeadStartOn();
         
-        fillSpeed.fillAmount = 0.1f + SaveData.slowDownUpgrade[SaveData.data.GetUpgradedValue(0)] / (float)1000;
+        fillSpeed.fillAmount = 0.1f + SaveData.slowDownUpgrade[SaveData.data.GetUpgradedValue(0)] / 1000f;
 
         GameObject instantiatedGenerator = Instantiate(generatorPrefab,
             new Vector3(pivot.transform.localPosition.x, pivot.localScale.y, 0),
@@ -225,7 +225,7 @@ public class GameManager : MonoBehaviour
         
         if (balls.Count > 0 && gameInitiated)
         {
-            var switchValue = Math.Round((double)balls[0].GetComponent<Rigidbody2D>().velocity.magnitude, 2) / 2;
+            var switchValue = Math.Round(balls[0].GetComponent<Rigidbody2D>().velocity.magnitude, 2) / 2;
 
             string switchString = Math.Round(switchValue, 2).ToString();
             
@@ -323,7 +323,7 @@ public class GameManager : MonoBehaviour
             
                 ballPrefab.GetComponent<BallController>().canInteract = true;
             
-                var instBall = Instantiate (ballPrefab, new Vector3(0.007f, 1.003f, 0), Quaternion.Euler(0, 0, 0));
+                var instBall = Instantiate (ballPrefab, new Vector3(0.007f, 1.003f, 0), Quaternion.identity);
 
                 balls.Add(instBall.GetComponent<BallController>());
 

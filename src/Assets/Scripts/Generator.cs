@@ -30,15 +30,13 @@ public class Generator : MonoBehaviour
         sessionManager = GameObject.FindGameObjectWithTag("SessionManager").GetComponent<SessionManager>();
         pivot = GameObject.FindGameObjectWithTag("Pivot");
 
-        var inst = Quaternion.Euler (0, 0, 0);
-        
         for (int i = 0; i < numRows; i++)
         {
             audioManager.Play("RowInstantiated");
 
             rowPrefab.GetComponent<Row>().radius = 7f;
 
-            row = Instantiate(rowPrefab, pivot.transform.position, inst);
+            row = Instantiate(rowPrefab, pivot.transform.position, Quaternion.identity);
             row.GetComponent<Row>().SetChanceOfBrickGivingACoin(chanceOfGivingACoinOnBrickDestroyed);
             rows[i] = row.GetComponent<Row>();
 

@@ -48,7 +48,7 @@ public class Row : MonoBehaviour
             float ang = i * 360 / numObj + startAngle;
             Vector2 pos = new Vector2(x + radius * Mathf.Sin(ang * Mathf.Deg2Rad), y + radius * Mathf.Cos(ang * Mathf.Deg2Rad));
             Quaternion rot = Quaternion.Euler(0, 0, 180 - ang); //calculate the rotation
-            GameObject brick = Instantiate(brickPrefab, pos, rot, gameObject.transform) as GameObject;
+            GameObject brick = Instantiate(brickPrefab, pos, rot, gameObject.transform);
             brick.GetComponent<Brick>().setChanceOfGivingACoin(chanceOfGivingACoinOnBrickDestroyed);
             scale = radius / scaleRatio;
             brick.transform.localScale = new Vector3(scale, 1, 1); //Set brick scales (set z scale to 1, otherwise bricks get very big)
@@ -76,8 +76,7 @@ public class Row : MonoBehaviour
         {
             Transform child = transform.GetChild(i);
             child.position = Vector2.MoveTowards(child.position, rPos, before - after);
-            Vector3 scale = child.localScale; //scale changes depending on the radius
-
+            //scale changes depending on the radius
             //set the radius
             child.localScale = new Vector3(after / scaleRatio, 1f, 1f);
         }

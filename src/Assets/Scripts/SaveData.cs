@@ -82,8 +82,7 @@ public class SaveData : MonoBehaviour
 		string save_file = Application.persistentDataPath + "/player.dat";
 		if (File.Exists(save_file))
 		{
-			PlayerData data = JsonUtility.FromJson<PlayerData>(File.ReadAllText(save_file));
-			return data;
+			return JsonUtility.FromJson<PlayerData>(File.ReadAllText(save_file));
 		}
 		else
 		{

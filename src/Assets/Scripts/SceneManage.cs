@@ -34,7 +34,7 @@ public class SceneManage : MonoBehaviour
     /// </summary>
     public void EnteredScene()
     {
-        GameObject panel = Instantiate(fadeOutPanel, GameObject.FindGameObjectWithTag("Canvas").gameObject.transform);
+        GameObject panel = Instantiate(fadeOutPanel, GameObject.FindGameObjectWithTag("Canvas").transform);
         Color c = panel.GetComponent<Image>().color;
         c.a = 1;
         panel.GetComponent<Image>().color = c;

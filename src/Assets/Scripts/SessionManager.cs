@@ -208,7 +208,7 @@ public class SessionManager : MonoBehaviour
         Debug.Log("Now we have " + (coinsWas + coinsCount) + " coins.");
         scoreText.gameObject.SetActive(false);
         sqoinsText.gameObject.SetActive(false);
-        sqoinImage.gameObject.SetActive(false);
+        sqoinImage.SetActive(false);
         scoreTitle.gameObject.SetActive(false);
         if (overcomedHighscore)
         {
